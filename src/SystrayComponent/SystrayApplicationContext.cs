@@ -13,7 +13,6 @@ using Windows.ApplicationModel;
 using Windows.ApplicationModel.AppService;
 using Windows.ApplicationModel.Core;
 using Windows.Foundation.Collections;
-using Windows.UI.Notifications;
 using SystrayComponent.Models;
 using Microsoft.Win32;
 using System.Reflection;
@@ -827,6 +826,15 @@ namespace SystrayComponent
                 AppServiceResponse response = await connection.SendMessageAsync(message);
             }
             catch { }
+        }
+
+        /// <summary>
+        /// The app service closed: the connection is dropped, so the next SendToUWP opens a new one
+        /// </summary>
+        private void Connection_ServiceClosed(AppServiceConnection sender, AppServiceClosedEventArgs args)
+        {
+            connection.ServiceClosed -= Connection_ServiceClosed;
+            connection = null;
         }
 
         private async void LoadJsonLanguage(string language)
