@@ -899,31 +899,31 @@ namespace SystrayComponent
                         }
                         
                     }
-                    // Update systray item text
-                    modeMenuItem.Text = mainModel.strTrayOperatingModes;
-                    if (bIsProjectIdCommercial)
+                }
+                // Update systray item text, also when no JSON file overrides the .resx strings
+                modeMenuItem.Text = mainModel.strTrayOperatingModes;
+                if (bIsProjectIdCommercial)
+                {
+                    openMenuItem.Text = mainModel.strTrayLaunchControlCenter;
+                    if (m_customid == CustomizeNumber.SOLRELOR)
                     {
-                        openMenuItem.Text = mainModel.strTrayLaunchControlCenter;
-                        if (m_customid == CustomizeNumber.SOLRELOR)
-                        {
-                            gamingModeItem.Text = mainModel.strTrayBasicMode;
-                            officeModeItem.Text = mainModel.strTraySilentMode;
-                        }
-                        else
-                        {
-                            gamingModeItem.Text = mainModel.strTrayBalanceMode;
-                            officeModeItem.Text = mainModel.strTray20dbMode;
-                        }
+                        gamingModeItem.Text = mainModel.strTrayBasicMode;
+                        officeModeItem.Text = mainModel.strTraySilentMode;
                     }
                     else
                     {
-                        openMenuItem.Text = mainModel.strTrayLaunch;
-                        gamingModeItem.Text = mainModel.strTrayGamingMode;
-                        officeModeItem.Text = mainModel.strTrayOfficeMode;
+                        gamingModeItem.Text = mainModel.strTrayBalanceMode;
+                        officeModeItem.Text = mainModel.strTray20dbMode;
                     }
-                    turboModeItem.Text = mainModel.strTrayTurboMode;
-                    exitMenuItem.Text = mainModel.strTrayExit;
                 }
+                else
+                {
+                    openMenuItem.Text = mainModel.strTrayLaunch;
+                    gamingModeItem.Text = mainModel.strTrayGamingMode;
+                    officeModeItem.Text = mainModel.strTrayOfficeMode;
+                }
+                turboModeItem.Text = mainModel.strTrayTurboMode;
+                exitMenuItem.Text = mainModel.strTrayExit;
             }
             catch(Exception ex)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -8,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using uPLibrary.Networking.M2Mqtt;
+using UWP_Refactor.DataService;
 using Xunit.Sdk;
 using Xunit.v3;
 
@@ -58,12 +60,38 @@ namespace SystrayComponent.Tests
             return result;
         }
 
+        public static void Ui(Action action)
+        {
+            ui.Send(_ => action(), null);
+        }
+
+        /// <summary>What the program writes to the console, here the package host stand-in's lines, while the action runs on the UI thread.</summary>
+        public static string Output(Action action)
+        {
+            var writer = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(writer);
+            try { Ui(action); }
+            finally { Console.SetOut(console); }
+            return writer.ToString();
+        }
+
+        public static NotifyIcon Icon
+        {
+            get { return Get<NotifyIcon>(Context, "notifyIcon"); }
+        }
+
         public static void Publish(string topic, string json)
         {
             broker.Publish(topic, Encoding.UTF8.GetBytes(json), 0, false);
         }
 
         /// <summary>Waits for the program to publish this topic and payload; earlier messages are dropped.</summary>
+        public static void Forget()
+        {
+            while (received.TryTake(out string _)) { }
+        }
+
         public static void Expect(string topicAndPayload)
         {
             while (received.TryTake(out string message, 10000))
@@ -71,6 +99,19 @@ namespace SystrayComponent.Tests
                 if (message == topicAndPayload) return;
             }
             throw new TimeoutException("Not published: " + topicAndPayload);
+        }
+
+        /// <summary>
+        /// A client with the program's id takes its connection over, as a broker restart drops it;
+        /// waits until the program's retry has connected a new client, and gives that client.
+        /// </summary>
+        public static MqttClient Reconnect()
+        {
+            var service = MQTTDatsService.Instance;
+            var dropped = Get<MqttClient>(service, "client");
+            new MqttClient("localhost", 13688, false, null, null, MqttSslProtocols.None).Connect("UWPClient_10", null, null, true, 60);
+            Until(() => Get<MqttClient>(service, "client") != dropped && Get<MqttClient>(service, "client").IsConnected && service.Connected);
+            return Get<MqttClient>(service, "client");
         }
 
         public static void Until(Func<bool> condition)
