@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using uPLibrary.Networking.M2Mqtt;
 using UWP_Refactor.DataService;
@@ -86,12 +85,13 @@ namespace SystrayComponent.Tests
             broker.Publish(topic, Encoding.UTF8.GetBytes(json), 0, false);
         }
 
-        /// <summary>Waits for the program to publish this topic and payload; earlier messages are dropped.</summary>
+        /// <summary>Drops what the program has published so far.</summary>
         public static void Forget()
         {
             while (received.TryTake(out string _)) { }
         }
 
+        /// <summary>Waits for the program to publish this topic and payload; earlier messages are dropped.</summary>
         public static void Expect(string topicAndPayload)
         {
             while (received.TryTake(out string message, 10000))
@@ -125,9 +125,9 @@ namespace SystrayComponent.Tests
             return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
-        public static MenuItem Item(string field, SystrayApplicationContext context = null)
+        public static MenuItem Item(string field)
         {
-            return Get<MenuItem>(context ?? Context, field);
+            return Get<MenuItem>(Context, field);
         }
 
         public static object Call(object target, string method, params object[] args)
