@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using SystrayComponent.Helpers;
@@ -205,18 +206,18 @@ namespace SystrayComponent.Tests
         }
 
         [Fact]
-        public void LogsAppendDatedLinesAndReadValuesBack()
+        public async Task LogsAppendDatedLinesAndReadValuesBack()
         {
             string logs = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + "/Logs/";
             File.Delete(logs + "SystrayTests.json");
             File.Delete(logs + "NavigationSwitch.json");
-            StorageExtensions.SaveAsync("SystrayTests", 5).Wait();
+            await StorageExtensions.SaveAsync("SystrayTests", 5);
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d - 5 \r?\n$", File.ReadAllText(logs + "SystrayTests.json"));
 
             // ReadAsync holds its lock across an await: it runs as the app's UI code would.
             File.WriteAllText(logs + "SystrayTests.json", "7");
-            Assert.Equal(7, Tray.Ui(() => StorageExtensions.ReadAsync<int>("SystrayTests")).Result);
-            Assert.True(Tray.Ui(() => StorageExtensions.ReadAsync<bool>("NavigationSwitch")).Result);
+            Assert.Equal(7, await Tray.Ui(() => StorageExtensions.ReadAsync<int>("SystrayTests")));
+            Assert.True(await Tray.Ui(() => StorageExtensions.ReadAsync<bool>("NavigationSwitch")));
             Assert.True(File.Exists(logs + "NavigationSwitch.json"));
         }
 
