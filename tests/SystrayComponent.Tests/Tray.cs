@@ -110,8 +110,9 @@ namespace SystrayComponent.Tests
             var service = MQTTDatsService.Instance;
             var dropped = Get<MqttClient>(service, "client");
             new MqttClient("localhost", 13688, false, null, null, MqttSslProtocols.None).Connect("UWPClient_10", null, null, true, 60);
-            Until(() => Get<MqttClient>(service, "client") != dropped && Get<MqttClient>(service, "client").IsConnected && service.Connected);
-            return Get<MqttClient>(service, "client");
+            MqttClient client = dropped;
+            Until(() => (client = Get<MqttClient>(service, "client")) != dropped && client.IsConnected && service.Connected);
+            return client;
         }
 
         public static void Until(Func<bool> condition)
