@@ -78,8 +78,11 @@ namespace SystrayComponent
             LoadJsonLanguage(m_sLang);
             InitSystray();
 
-            // Event listen
-            service.DataChange += Service_DataChange; ;
+            // Event listen. The service raises DataChange on thread-pool threads, and the handler
+            // changes the icon and the menu, so each event is posted to this UI thread's context
+            // (set up once configWindow is created).
+            var uiContext = System.Threading.SynchronizationContext.Current;
+            service.DataChange += (topic, data) => uiContext.Post(_ => Service_DataChange(topic, data), null);
             service.ClientConnectionEvent += Service_ClientConnectionEvent;
             // HDMI change event
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;

@@ -104,6 +104,21 @@ namespace SystrayComponent.Tests
         }
 
         [Fact]
+        public void StatusesAreHandledOnTheUiThread()
+        {
+            Status("Fan/Status", "0", () => Office.Checked && !Gaming.Checked);
+            var unchangedWhileBusy = Tray.Ui(() =>
+            {
+                var icon = Tray.Icon.Icon;
+                Tray.Publish("Fan/Status", "{\"OperatingMode\":\"1\"}");
+                Thread.Sleep(1000);
+                return Tray.Icon.Icon == icon && Office.Checked;
+            });
+            Assert.True(unchangedWhileBusy);
+            Tray.Until(() => Gaming.Checked && !Office.Checked);
+        }
+
+        [Fact]
         public void TurboIsCheckedOnlyOnceSupportInfoTurnsItOn()
         {
             Status("Fan/Status", "2", () => !Gaming.Checked && !Office.Checked);
