@@ -500,44 +500,48 @@ namespace SystrayComponent
         }
         private CustomizeNumber GetCustomId()
         {
-            var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
+            {
+                var val3 = rk3?.GetValue("CustomizeTarget", CustomizeNumber.STD);
 
-            var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2");
-            var val3 = rk3?.GetValue("CustomizeTarget", CustomizeNumber.STD);
-
-            // The cast requires the registry value to be boxed as an int that matches
-            // CustomizeNumber. Any other type throws, and LoadRegistry catches it, which leaves
-            // STD and "en-us" in place and skips UpdateItemSupport.
-            return val3 != null ? (CustomizeNumber)val3 : CustomizeNumber.STD;
+                // The cast requires the registry value to be boxed as an int that matches
+                // CustomizeNumber. Any other type throws, and LoadRegistry catches it, which leaves
+                // STD and "en-us" in place and skips UpdateItemSupport.
+                return val3 != null ? (CustomizeNumber)val3 : CustomizeNumber.STD;
+            }
         }
         private string GetAppLanguageName()
         {
-            var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
+            {
+                var val3 = rk3?.GetValue("Language", "en-us");
 
-            var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2");
-            var val3 = rk3?.GetValue("Language", "en-us");
-
-            return (string)val3 ?? "en-us";
+                return (string)val3 ?? "en-us";
+            }
         }
         private void UpdateItemSupport()
         {
-            var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2\\ItemSupport");
-            // Support Turbo Mode
-            var val3 = rk3?.GetValue("TurboModeSupport", 0);
-            int nVal = Convert.ToInt32(val3);
-            // Only the exact value 1 enables the feature. A missing key or subkey converts to 0.
-            // Flags start false and are never cleared here.
-            if (nVal == 1)
+            using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2\\ItemSupport"))
             {
-                bTurboModeSupport = true;
-            }
-            // Commercial
-            val3 = rk3?.GetValue("IsProjectIdCommercial", 0);
-            nVal = Convert.ToInt32(val3);
-            if (nVal == 1)
-            {
-                bIsProjectIdCommercial = true;
+                // Support Turbo Mode
+                var val3 = rk3?.GetValue("TurboModeSupport", 0);
+                int nVal = Convert.ToInt32(val3);
+                // Only the exact value 1 enables the feature. A missing key or subkey converts to 0.
+                // Flags start false and are never cleared here.
+                if (nVal == 1)
+                {
+                    bTurboModeSupport = true;
+                }
+                // Commercial
+                val3 = rk3?.GetValue("IsProjectIdCommercial", 0);
+                nVal = Convert.ToInt32(val3);
+                if (nVal == 1)
+                {
+                    bIsProjectIdCommercial = true;
+                }
             }
         }
 
@@ -587,7 +591,7 @@ namespace SystrayComponent
         /// <param name="e"></param>
         void GamingMode(object sender, EventArgs e)
         {
-            service.PublishTopic("Fan/Control", new { key = "OPERATING_GAMING_MODE" });
+            service?.PublishTopic("Fan/Control", new { key = "OPERATING_GAMING_MODE" });
         }
         /// <summary>
         /// Set to office mode
@@ -596,7 +600,7 @@ namespace SystrayComponent
         /// <param name="e"></param>
         void OfficeMode(object sender, EventArgs e)
         {
-            service.PublishTopic("Fan/Control", new { key = "OPERATING_OFFICE_MODE" });
+            service?.PublishTopic("Fan/Control", new { key = "OPERATING_OFFICE_MODE" });
         }
         /// <summary>
         /// Set to turbo mode
@@ -605,7 +609,7 @@ namespace SystrayComponent
         /// <param name="e"></param>
         void TurboMode(object sender, EventArgs e)
         {
-            service.PublishTopic("Fan/Control", new { key = "OPERATING_TURBO_MODE" });
+            service?.PublishTopic("Fan/Control", new { key = "OPERATING_TURBO_MODE" });
         }
         /// <summary>
         /// Exit
@@ -614,10 +618,14 @@ namespace SystrayComponent
         /// <param name="e"></param>
         async void Exit(object sender, EventArgs e)
         {
+            // The service is disposed and nulled before the exit message is sent, so an Exit or a
+            // mode item clicked while that message is on its way does nothing.
+            if (service == null)
+            {
+                return;
+            }
             StorageExtensions.WriteLog("SystrayComponent","Exit");
 
-            // The service is disposed and nulled before the exit message is sent, so any broker
-            // event arriving afterwards would hit a null field.
             if (service.Connected)
             {
                 service.Disconnect();
@@ -751,15 +759,17 @@ namespace SystrayComponent
                         var jsonString = await Json.StringifyAsync(data);
                         var Items = await Json.ToObjectAsync<dynamic>(jsonString);
 
-                        // This flag can only turn on here, never off. A menu that is already built
-                        // does not gain the turbo item, because InitSystray adds it only once, at
-                        // startup. Only UpdateItemStatus starts checking the turbo item from this
-                        // point.
+                        // This flag can only turn on here, never off. A menu built without the
+                        // turbo item gains it here, and UpdateItemStatus checks it from this point.
                         if (Items["TurboModeSupport"] != null)
                         {
                             if (Convert.ToInt32(Items["TurboModeSupport"]) == 1)
                             {
                                 bTurboModeSupport = true;
+                                if (!modeMenuItem.MenuItems.Contains(turboModeItem))
+                                {
+                                    modeMenuItem.MenuItems.Add(turboModeItem);
+                                }
                             }
 
                         }

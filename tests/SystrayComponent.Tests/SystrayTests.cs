@@ -87,6 +87,8 @@ namespace SystrayComponent.Tests
             Tray.Expect("Fan/Control {\"key\":\"OPERATING_OFFICE_MODE\"}");
             Tray.Ui(() => Turbo.PerformClick());
             Tray.Expect("Fan/Control {\"key\":\"OPERATING_TURBO_MODE\"}");
+            MQTTDatsService.Instance.PublishTopic("Fan/Control", new { key = "渦輪" });
+            Tray.Expect("Fan/Control {\"key\":\"渦輪\"}");
         }
 
         [Fact]
@@ -126,6 +128,8 @@ namespace SystrayComponent.Tests
             Tray.Publish("Customize/SupportInfo", "{\"TurboModeSupport\":1}");
             Tray.Until(() => Tray.Get<bool>(Tray.Context, "bTurboModeSupport"));
             Status("Tray/Status", "2", () => Turbo.Checked && !Gaming.Checked && !Office.Checked);
+            // The support info also put the item in the menu; the other tests see it as started.
+            Tray.Ui(() => Tray.Item("modeMenuItem").MenuItems.Remove(Turbo));
         }
 
         [Fact]
@@ -229,10 +233,16 @@ namespace SystrayComponent.Tests
             await StorageExtensions.SaveAsync("SystrayTests", 5);
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d - 5 \r?\n$", File.ReadAllText(logs + "SystrayTests.json"));
 
-            // ReadAsync holds its lock across an await: it runs as the app's UI code would.
-            File.WriteAllText(logs + "SystrayTests.json", "7");
-            Assert.Equal(7, await Tray.Ui(() => StorageExtensions.ReadAsync<int>("SystrayTests")));
-            Assert.True(await Tray.Ui(() => StorageExtensions.ReadAsync<bool>("NavigationSwitch")));
+            // The last value saved is read back on thread-pool threads, several times, since a read
+            // may happen to stay on one thread; a missing NavigationSwitch is saved as true, and read
+            // back so.
+            await StorageExtensions.SaveAsync("SystrayTests", 7);
+            for (int read = 0; read < 5; read++)
+            {
+                Assert.Equal(7, await Task.Run(() => StorageExtensions.ReadAsync<int>("SystrayTests")));
+            }
+            Assert.True(await Task.Run(() => StorageExtensions.ReadAsync<bool>("NavigationSwitch")));
+            Assert.True(await Task.Run(() => StorageExtensions.ReadAsync<bool>("NavigationSwitch")));
             Assert.True(File.Exists(logs + "NavigationSwitch.json"));
         }
 
@@ -247,6 +257,9 @@ namespace SystrayComponent.Tests
             Assert.Null(Tray.Get<object>(service, "DataChange"));
             Assert.False(icon.Visible);
             Assert.True(Tray.UiThread.Join(5000));
+            // The retry loop ends with the service: no client connects after its five seconds.
+            Thread.Sleep(6000);
+            Assert.Null(Tray.Get<MqttClient>(service, "client"));
         }
     }
 }

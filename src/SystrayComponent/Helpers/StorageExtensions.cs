@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace SystrayComponent.Helpers
@@ -67,9 +68,12 @@ namespace SystrayComponent.Helpers
                 {
                     try
                     {
-                        if (File.ReadAllText(Path + key + FileExtension) is string Settings)
+                        // The last line SaveAsync wrote holds the latest value, after its date and " - ".
+                        // Nothing under the lock awaits work that is still running (SaveAsync completes
+                        // at once), so the lock is released on the thread that took it.
+                        if (File.ReadAllLines(Path + key + FileExtension).LastOrDefault() is string Settings)
                         {
-                            return await UWP_Refactor.Helpers.Json.ToObjectAsync<T>(Settings);
+                            return UWP_Refactor.Helpers.Json.ToObject<T>(Settings.Substring(Settings.IndexOf(" - ") + 3));
                         }
                     }
                     catch (Exception e)
@@ -79,7 +83,7 @@ namespace SystrayComponent.Helpers
                         if (key == "NavigationSwitch")
                         {
                             await SaveAsync("NavigationSwitch", true);
-                            return await UWP_Refactor.Helpers.Json.ToObjectAsync<T>("true");
+                            return UWP_Refactor.Helpers.Json.ToObject<T>("true");
                         }
                         else
                         {

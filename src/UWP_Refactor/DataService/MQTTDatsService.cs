@@ -176,14 +176,13 @@ namespace UWP_Refactor.DataService {
         }
 
         /// <summary>
-        /// Never exits: the token passed to the Task is not checked inside the loop, so Dispose
-        /// does not stop it.
+        /// Ends once Dispose cancels the token, also during its five-second wait.
         /// </summary>
         private async void CheckConnection() {
             // Job.
-            while (true) {
+            while (!cts.IsCancellationRequested) {
                 try {
-                    await Task.Delay(TimeSpan.FromSeconds(5));
+                    await Task.Delay(TimeSpan.FromSeconds(5), cts.Token);
 
                     // A null or dropped client triggers a full rebuild through ClientConnection.
                     if (client == null || !client.IsConnected) {
@@ -240,9 +239,8 @@ namespace UWP_Refactor.DataService {
             if (client != null && client.IsConnected) {
                 var task = Task.Run(() => {
                     try {
-                        // ASCII encoding replaces non-ASCII characters in the JSON with '?',
-                        // unlike the UTF-8 used on receive.
-                        client.Publish(topic, Encoding.ASCII.GetBytes(msg), MqttMsgBase.QOS_LEVEL_EXACTLY_ONCE, retain);
+                        // UTF-8, as on receive.
+                        client.Publish(topic, Encoding.UTF8.GetBytes(msg), MqttMsgBase.QOS_LEVEL_EXACTLY_ONCE, retain);
                     }
                     catch (Exception ex) {
                         Debug.WriteLine("Publish Error" + ex);
@@ -266,6 +264,9 @@ namespace UWP_Refactor.DataService {
 
         public void Dispose() {
             cts.Cancel();
+            if (client != null && client.IsConnected) {
+                client.Disconnect();
+            }
             client = null;
             // Clears every subscriber, so listeners must attach again after Dispose.
             service.DataChange = null;
