@@ -501,34 +501,34 @@ namespace SystrayComponent
         private CustomizeNumber GetCustomId()
         {
             using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
+            using (var gamingCenterKey = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
             {
-                var val3 = rk3?.GetValue("CustomizeTarget", CustomizeNumber.STD);
+                var value = gamingCenterKey?.GetValue("CustomizeTarget", CustomizeNumber.STD);
 
                 // The cast requires the registry value to be boxed as an int that matches
                 // CustomizeNumber. Any other type throws, and LoadRegistry catches it, which leaves
                 // STD and "en-us" in place and skips UpdateItemSupport.
-                return val3 != null ? (CustomizeNumber)val3 : CustomizeNumber.STD;
+                return value != null ? (CustomizeNumber)value : CustomizeNumber.STD;
             }
         }
         private string GetAppLanguageName()
         {
             using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
+            using (var gamingCenterKey = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2"))
             {
-                var val3 = rk3?.GetValue("Language", "en-us");
+                var value = gamingCenterKey?.GetValue("Language", "en-us");
 
-                return (string)val3 ?? "en-us";
+                return (string)value ?? "en-us";
             }
         }
         private void UpdateItemSupport()
         {
             using (var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
-            using (var rk3 = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2\\ItemSupport"))
+            using (var itemSupportKey = key64.OpenSubKey("SOFTWARE\\OEM\\GamingCenter2\\ItemSupport"))
             {
                 // Support Turbo Mode
-                var val3 = rk3?.GetValue("TurboModeSupport", 0);
-                int nVal = Convert.ToInt32(val3);
+                var value = itemSupportKey?.GetValue("TurboModeSupport", 0);
+                int nVal = Convert.ToInt32(value);
                 // Only the exact value 1 enables the feature. A missing key or subkey converts to 0.
                 // Flags start false and are never cleared here.
                 if (nVal == 1)
@@ -536,8 +536,8 @@ namespace SystrayComponent
                     bTurboModeSupport = true;
                 }
                 // Commercial
-                val3 = rk3?.GetValue("IsProjectIdCommercial", 0);
-                nVal = Convert.ToInt32(val3);
+                value = itemSupportKey?.GetValue("IsProjectIdCommercial", 0);
+                nVal = Convert.ToInt32(value);
                 if (nVal == 1)
                 {
                     bIsProjectIdCommercial = true;
