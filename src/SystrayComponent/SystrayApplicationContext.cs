@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -119,7 +118,7 @@ namespace SystrayComponent
                 // Uses the last mode cached from the broker, not MyRamFan1p5. Before any status
                 // has arrived it is "0", so the office icon is shown.
                 notifyIcon.Icon = GetTrayIcon(m_OperatingMode);
-                Debug.WriteLine("SystemEvents_DisplaySettingsChanged m_OperatingMode: " + m_OperatingMode.ToString());
+                Debug.WriteLine("SystemEvents_DisplaySettingsChanged m_OperatingMode: " + m_OperatingMode);
             }
             
         }
@@ -694,7 +693,7 @@ namespace SystrayComponent
                             }
                         }
 
-                        StorageExtensions.WriteLog("SystrayComponent", string.Format("Service_DataChange Fan/Status, OperatingMode: {0}", MyRamFan1p5.OperatingMode)); ;
+                        StorageExtensions.WriteLog("SystrayComponent", string.Format("Service_DataChange Fan/Status, OperatingMode: {0}", MyRamFan1p5.OperatingMode));
 
                         // Update tray radio options
                         UpdateItemStatus(MyRamFan1p5.OperatingMode);
@@ -742,7 +741,7 @@ namespace SystrayComponent
                                 }
                             }
 
-                            StorageExtensions.WriteLog("SystrayComponent", string.Format("Service_DataChange Tray/Status, OperatingMode: {0}", OperatingMode)); ;
+                            StorageExtensions.WriteLog("SystrayComponent", string.Format("Service_DataChange Tray/Status, OperatingMode: {0}", OperatingMode));
 
                             // Update tray radio options
                             UpdateItemStatus(OperatingMode);
@@ -836,7 +835,7 @@ namespace SystrayComponent
                     }
                 }
 
-                AppServiceResponse response = await connection.SendMessageAsync(message);
+                await connection.SendMessageAsync(message);
             }
             catch { }
         }
@@ -963,8 +962,6 @@ namespace SystrayComponent
                 {
                     throw new FileNotFoundException("Language resource file not found.", resourceFile);
                 }
-
-                SortedList resources = new SortedList();
 
                 // A missing file throws here, and the user sees a message box. In that case every
                 // mainModel string keeps its previous value.

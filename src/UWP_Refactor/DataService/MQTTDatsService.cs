@@ -179,7 +179,6 @@ namespace UWP_Refactor.DataService {
         /// Ends once Dispose cancels the token, also during its five-second wait.
         /// </summary>
         private async void CheckConnection() {
-            // Job.
             while (!cts.IsCancellationRequested) {
                 try {
                     await Task.Delay(TimeSpan.FromSeconds(5), cts.Token);
@@ -233,8 +232,7 @@ namespace UWP_Refactor.DataService {
         /// Nothing is sent while disconnected; the message is silently dropped, not queued.
         /// </summary>
         internal async void PublishTopic(string topic, object data, bool retain = false) {
-            string jsonStr = await Helpers.Json.StringifyAsync(data);
-            string msg = jsonStr;
+            string msg = await Helpers.Json.StringifyAsync(data);
 
             if (client != null && client.IsConnected) {
                 var task = Task.Run(() => {
@@ -293,10 +291,9 @@ namespace UWP_Refactor.DataService {
                             }
                             await Task.Delay(TimeSpan.FromMilliseconds(300));
                         }
-                        var cmd = item;
                         // PublishTopic is not awaited, so the lock only covers starting the
                         // publish, not its completion.
-                        this.PublishTopic(cmd.key, cmd.value);
+                        this.PublishTopic(item.key, item.value);
                     }
                     finally {
                         Monitor.Exit(_CommandLock);
