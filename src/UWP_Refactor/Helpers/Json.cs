@@ -14,19 +14,19 @@ namespace UWP_Refactor.Helpers {
         /// Returns null when the file is missing; invalid JSON in an existing file still throws.
         /// </summary>
         public static async Task<Dictionary<string, string>> LoadFromJsonAsync(Uri JsonFile) {
-            var JsonString = await DeserializeFileAsync(JsonFile);
+            var JsonString = await ReadFileAsync(JsonFile);
             if (JsonString != null)
                 return Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonString);
 
             return null;
         }
 
-        private static async Task<string> DeserializeFileAsync(Uri fileName) {
+        private static async Task<string> ReadFileAsync(Uri fileName) {
             try {
                 // Expects an application URI; only FileNotFoundException is turned into null,
                 // other errors propagate.
-                StorageFile proWirelessJson = await StorageFile.GetFileFromApplicationUriAsync(fileName);
-                return await FileIO.ReadTextAsync(proWirelessJson);
+                StorageFile jsonFile = await StorageFile.GetFileFromApplicationUriAsync(fileName);
+                return await FileIO.ReadTextAsync(jsonFile);
             }
             catch (FileNotFoundException) {
                 return null;
